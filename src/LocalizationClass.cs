@@ -87,18 +87,20 @@ namespace Cognex.LocalizationClass
             try
             {
                 _currentPath = Path.GetDirectoryName(System.Reflection.Assembly.GetExecutingAssembly().Location);
-                if (!System.IO.File.Exists(_currentPath + "\\" + cSupportedLanguagesXML))
+                if (!System.IO.File.Exists(_currentPath + Path.DirectorySeparatorChar + cSupportedLanguagesXML))
                 {
-                    if (!System.IO.File.Exists(_currentPath + "\\" + cPath + "\\" + cSupportedLanguagesXML))
+                    if (!System.IO.File.Exists(_currentPath + Path.DirectorySeparatorChar + cPath + Path.DirectorySeparatorChar + cSupportedLanguagesXML))
                     {
                         return false;
                     }
                 }
 
-                // When the file exists in the subfolder it wins over the copy beside the program,
-                // and the path gains a trailing separator so file names can be appended directly.
-                if (System.IO.File.Exists(_currentPath + "\\" + cPath + "\\" + cSupportedLanguagesXML))
-                    _currentPath = _currentPath + "\\" + cPath + "\\";
+                // When the file exists in the subfolder it wins over the copy beside the program.
+                // Either way the path gains a trailing separator so file names can be appended directly.
+                if (System.IO.File.Exists(_currentPath + Path.DirectorySeparatorChar + cPath + Path.DirectorySeparatorChar + cSupportedLanguagesXML))
+                    _currentPath = _currentPath + Path.DirectorySeparatorChar + cPath + Path.DirectorySeparatorChar;
+                else
+                    _currentPath = _currentPath + Path.DirectorySeparatorChar;
 
                 var configXML = new XmlDocument();
                 // A null resolver keeps external DTDs and entities from being fetched.
