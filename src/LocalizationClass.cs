@@ -70,7 +70,7 @@ namespace Cognex.LocalizationClass
         }
 
 
-        private readonly string cPath = @"Localization";
+        private readonly string cLocalizationFolder = @"Localization";
         private readonly string cSupportedLanguagesXML = "SupportedLanguages.xml";
 
         public Localization()
@@ -89,7 +89,7 @@ namespace Cognex.LocalizationClass
                 _currentPath = Path.GetDirectoryName(System.Reflection.Assembly.GetExecutingAssembly().Location);
                 if (!System.IO.File.Exists(_currentPath + Path.DirectorySeparatorChar + cSupportedLanguagesXML))
                 {
-                    if (!System.IO.File.Exists(_currentPath + Path.DirectorySeparatorChar + cPath + Path.DirectorySeparatorChar + cSupportedLanguagesXML))
+                    if (!System.IO.File.Exists(_currentPath + Path.DirectorySeparatorChar + cLocalizationFolder + Path.DirectorySeparatorChar + cSupportedLanguagesXML))
                     {
                         return false;
                     }
@@ -97,8 +97,8 @@ namespace Cognex.LocalizationClass
 
                 // When the file exists in the subfolder it wins over the copy beside the program.
                 // Either way the path gains a trailing separator so file names can be appended directly.
-                if (System.IO.File.Exists(_currentPath + Path.DirectorySeparatorChar + cPath + Path.DirectorySeparatorChar + cSupportedLanguagesXML))
-                    _currentPath = _currentPath + Path.DirectorySeparatorChar + cPath + Path.DirectorySeparatorChar;
+                if (System.IO.File.Exists(_currentPath + Path.DirectorySeparatorChar + cLocalizationFolder + Path.DirectorySeparatorChar + cSupportedLanguagesXML))
+                    _currentPath = _currentPath + Path.DirectorySeparatorChar + cLocalizationFolder + Path.DirectorySeparatorChar;
                 else
                     _currentPath = _currentPath + Path.DirectorySeparatorChar;
 
@@ -206,9 +206,9 @@ namespace Cognex.LocalizationClass
 
         public string[] SupportedLanguages()
         {
-            string[] ary = new string[_localizations.Count];
-            _localizations.Keys.CopyTo(ary, 0);
-            return ary;
+            string[] languages = new string[_localizations.Count];
+            _localizations.Keys.CopyTo(languages, 0);
+            return languages;
         }
     }
 }
