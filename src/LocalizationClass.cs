@@ -106,7 +106,7 @@ namespace Cognex.LocalizationClass
                 // A null resolver keeps external DTDs and entities from being fetched.
                 configXML.XmlResolver = null;
                 configXML.Load(_currentPath + cSupportedLanguagesXML);
-                var nodelist = configXML.SelectNodes("Languages" + "/" + "language");
+                var nodelist = configXML.SelectNodes("Languages/language");
                 if (nodelist.Count > 0)
                 {
                     foreach (XmlNode langNode in nodelist)
@@ -142,7 +142,7 @@ namespace Cognex.LocalizationClass
                 configXML.XmlResolver = null;
                 configXML.Load(_currentPath + pFile);
                 
-                var nodelist = configXML.SelectNodes("Language"+"/"+"Localized");
+                var nodelist = configXML.SelectNodes("Language/Localized");
                 // A language reaches SupportedLanguages only when both its table and flag files
                 // exist. A repeated translation name throws, which is caught and leaves a partial
                 // table.
