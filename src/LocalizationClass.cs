@@ -86,10 +86,10 @@ namespace Cognex.LocalizationClass
         {
             try
             {
-                _currentPath = Path.GetDirectoryName(System.Reflection.Assembly.GetExecutingAssembly().Location);
-                if (!System.IO.File.Exists(_currentPath + Path.DirectorySeparatorChar + cSupportedLanguagesXML))
+                _currentPath = Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location);
+                if (!File.Exists(_currentPath + Path.DirectorySeparatorChar + cSupportedLanguagesXML))
                 {
-                    if (!System.IO.File.Exists(_currentPath + Path.DirectorySeparatorChar + cLocalizationFolder + Path.DirectorySeparatorChar + cSupportedLanguagesXML))
+                    if (!File.Exists(_currentPath + Path.DirectorySeparatorChar + cLocalizationFolder + Path.DirectorySeparatorChar + cSupportedLanguagesXML))
                     {
                         return false;
                     }
@@ -97,7 +97,7 @@ namespace Cognex.LocalizationClass
 
                 // When the file exists in the subfolder it wins over the copy beside the program.
                 // Either way the path gains a trailing separator so file names can be appended directly.
-                if (System.IO.File.Exists(_currentPath + Path.DirectorySeparatorChar + cLocalizationFolder + Path.DirectorySeparatorChar + cSupportedLanguagesXML))
+                if (File.Exists(_currentPath + Path.DirectorySeparatorChar + cLocalizationFolder + Path.DirectorySeparatorChar + cSupportedLanguagesXML))
                     _currentPath = _currentPath + Path.DirectorySeparatorChar + cLocalizationFolder + Path.DirectorySeparatorChar;
                 else
                     _currentPath = _currentPath + Path.DirectorySeparatorChar;
@@ -133,7 +133,7 @@ namespace Cognex.LocalizationClass
             languageAbbreviations_.Add(pLang, Path.GetFileNameWithoutExtension(pFile));
             try
             {
-                if (!System.IO.File.Exists(_currentPath + pFile) || !System.IO.File.Exists(_currentPath + pflag))
+                if (!File.Exists(_currentPath + pFile) || !File.Exists(_currentPath + pflag))
                 {
                     return false;
                 }
@@ -147,7 +147,7 @@ namespace Cognex.LocalizationClass
                 // exist. A repeated translation name throws, which is caught and leaves a partial
                 // table.
                 _localizations.Add(pLang, new Dictionary<string, string>());
-                if (System.IO.File.Exists(_currentPath + pflag))
+                if (File.Exists(_currentPath + pflag))
                 {
                     _flags.Add(pLang, Image.FromFile(_currentPath + pflag));
                 }
